@@ -14,10 +14,11 @@ using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
 
-using ValviRex.Ansi.Extensions;
+using RoyalApps.Ansi.Extensions;
 
 using CytaTro.Server.DraroTec;
 
+using DraroTec.ManagementEndpoint.Module.Script;
 using DraroTec.ManagementEndpoint.Module.Script.Executors.PowerShell;
 
 #endregion
@@ -34,7 +35,7 @@ internal class DynamicFolderScriptRunner
     private const long TicksDivisor = 10000L;
     private static List<string> simpleTypeNames;
     private Runspace runspace;
-    private cgckp host;
+    private FakeHost host;
     private bool shouldExit;
     private int exitCode;
     private object syncRoot = new object();
@@ -158,7 +159,7 @@ internal class DynamicFolderScriptRunner
     {
         var indexcounter = 0;
         var skipNonObjectResultToString = false;
-        host = new cgckp(this, bufferWidth, bufferHeight, foregroundColor, backgroundColor);
+        host = new FakeHost(this, bufferWidth, bufferHeight, foregroundColor, backgroundColor);
         // WinRM listener defaults: 5985 for HTTP and 5986 for HTTPS.
         var destinationProtocol = "http";
         var destinationPort = 5985;
@@ -283,7 +284,7 @@ internal class DynamicFolderScriptRunner
                         // In outputMode 1 the rendered text is taken from what the host UI
                         // recorded, not from psOutputs. It is sent as Base64 of its UTF-8 bytes,
                         // and TotalRecords is forced to 0.
-                        var outputStringRecord = host.UI as cgckq;
+                        var outputStringRecord = host.UI as FakeHostUserInterface;
                         byte[] messageBytes = Encoding.UTF8.GetBytes(outputStringRecord.ToString());
                         response.AddMetadataTableRow("ScriptOutput", Convert.ToBase64String(messageBytes));
                         response.TotalRecords = 0;
@@ -496,7 +497,7 @@ internal class DynamicFolderScriptRunner
                 {
                     if (outputMode == 1)
                     {
-                        var outputStringRecord = host.UI as cgckq;
+                        var outputStringRecord = host.UI as FakeHostUserInterface;
                         byte[] messageBytes = Encoding.UTF8.GetBytes(outputStringRecord.ToString());
                         response.AddMetadataTableRow("ScriptOutput", Convert.ToBase64String(messageBytes));
 

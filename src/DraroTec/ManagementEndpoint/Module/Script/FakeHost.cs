@@ -12,10 +12,10 @@ namespace DraroTec.ManagementEndpoint.Module.Script;
 /// </summary>
 class FakeHost : PSHost
 {
-	private readonly DynamicCmdletParameters _paramRef;
+	private readonly DynamicFolderScriptRunner _paramRef;
 
 	public FakeHost(
-		DynamicCmdletParameters paramRef,
+		DynamicFolderScriptRunner paramRef,
 		int foregroundColor, 
 		int backgroundColor,
 		RichTextColor foreground, 
