@@ -285,7 +285,7 @@ internal class DynamicFolderScriptRunner
                         // recorded, not from psOutputs. It is sent as Base64 of its UTF-8 bytes,
                         // and TotalRecords is forced to 0.
                         var outputStringRecord = host.UI as FakeHostUserInterface;
-                        byte[] messageBytes = Encoding.UTF8.GetBytes(outputStringRecord.ToString());
+                        byte[] messageBytes = Encoding.UTF8.GetBytes(outputStringRecord.Output);
                         response.AddMetadataTableRow("ScriptOutput", Convert.ToBase64String(messageBytes));
                         response.TotalRecords = 0;
                         response.ReturnCode = 0;
@@ -444,20 +444,20 @@ internal class DynamicFolderScriptRunner
                                                 }
                                             }
                                         }
-                                        else if (typeStr == "TimeSpan")
+                                        else if (typeStr == "System.TimeSpan")
                                         {
                                             TimeSpan timeSpanResult = (TimeSpan)result.Properties[key].Value;
                                             // The TimeSpan is divided into milliseconds: 10,000
                                             // ticks make up one millisecond. For example, 1.5
-                                            // seconds is 15,000,000 ticks, which gives "15000".
+                                            // seconds is 15,000,000 ticks, which gives "1500".
                                             long ticks = timeSpanResult.Ticks / TicksDivisor;
                                             row.Add(ticks.ToString());
                                         }
-                                        else if (typeStr == "String[]")
+                                        else if (typeStr == "System.String[]")
                                         {
                                             row.Add(string.Join("; ", (string[])result.Properties[key].Value));
                                         }
-                                        else if (typeStr == "UInt16[]")
+                                        else if (typeStr == "System.UInt16[]")
                                         {
                                             row.Add(string.Join("; ", (ushort[])result.Properties[key].Value));
                                         }
@@ -465,7 +465,7 @@ internal class DynamicFolderScriptRunner
                                         {
                                             try
                                             {
-                                                row.Add(result.Properties[key].ToString());
+                                                row.Add(result.Properties[key].Value.ToString());
                                             }
                                             catch
                                             {
@@ -498,7 +498,7 @@ internal class DynamicFolderScriptRunner
                     if (outputMode == 1)
                     {
                         var outputStringRecord = host.UI as FakeHostUserInterface;
-                        byte[] messageBytes = Encoding.UTF8.GetBytes(outputStringRecord.ToString());
+                        byte[] messageBytes = Encoding.UTF8.GetBytes(outputStringRecord.Output);
                         response.AddMetadataTableRow("ScriptOutput", Convert.ToBase64String(messageBytes));
 
                         // In text mode only the inner exception is reported, both Base64-encoded.
