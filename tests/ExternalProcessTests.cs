@@ -20,15 +20,19 @@ public class ExternalProcessTests
 	[Fact]
 	public void RunsTheScriptWithHeaderAndFooterAndReturnsItsOutput()
 	{
+		// The script file goes to a temporary folder whose name has a space, as a user profile's can.
+		var tempPath = Path.GetTempPath();
+		Environment.SetEnvironmentVariable("TMPDIR", Directory.CreateDirectory(Path.Combine(tempPath, "with space")).FullName);
 		var process = new ExternalProcess("echo body; echo err >&2", "-x", Bash());
 		var startedId = 0;
 		process.ProcessStarted += (sender, e) => startedId = process.ProcessId;
 
 		var result = process.ExecuteProcess();
+		Environment.SetEnvironmentVariable("TMPDIR", tempPath);
 
 		Assert.Null(result.Error);
-		Assert.Matches("^head.*body.*foot", result.StandardOutput);
-		Assert.Contains("+ echo body", result.StandardError);
+		Assert.StartsWith(string.Join(Environment.NewLine, "head", "body", "foot", ""), result.StandardOutput);
+		Assert.Contains("+ echo body" + Environment.NewLine, result.StandardError);
 		Assert.Contains("err", result.StandardError);
 		Assert.Equal(5, result.ExitCode);
 		Assert.NotEqual(0, startedId);

@@ -31,7 +31,7 @@ class ExternalProcess
         // run.
         if (string.IsNullOrEmpty(startupCommand))
         {
-            throw new ArgumentNullException(Localization.ErrorDuringScriptExecution_ScriptInformationMissing);
+            throw new ArgumentNullException(nameof(scriptConfigurationItem), Localization.ErrorDuringScriptExecution_ScriptInformationMissing);
         }
 
         StartupCommand = startupCommand;
@@ -53,7 +53,7 @@ class ExternalProcess
         WriteScriptToTemporaryFile();
 
         // Instantiate a Process and set the StartInfo
-        var process = new Process();
+        using var process = new Process();
 
         process.StartInfo.WorkingDirectory = Environment.ExpandEnvironmentVariables(@"%HOMEDRIVE%%HOMEPATH%");
         process.StartInfo.FileName = StartupCommand;
@@ -70,12 +70,12 @@ class ExternalProcess
 
         // Attach handlers for processing the STDOUT/STDERR
         stdOut = new StringBuilder();
-        // args.Data holds no line terminator and is null at end of stream, so captured lines run
-        // together without separators.
-        process.OutputDataReceived += (sender, args) => stdOut.Append(args.Data);
+        // args.Data holds no line terminator and is null at end of stream, so each line gets its
+        // line break back here.
+        process.OutputDataReceived += (sender, args) => { if (args.Data != null) stdOut.AppendLine(args.Data); };
 
         stdErr = new StringBuilder();
-        process.ErrorDataReceived += (sender, args) => stdErr.Append(args.Data);
+        process.ErrorDataReceived += (sender, args) => { if (args.Data != null) stdErr.AppendLine(args.Data); };
 
         // Start the process
         try
@@ -90,8 +90,8 @@ class ExternalProcess
         catch (Exception ex)
         {
             // A start failure comes back as a result with exit code 0 rather than a thrown
-            // exception, so callers must check Error first; the temporary script file is left in
-            // place on this path.
+            // exception, so callers must check Error first.
+            DeleteTemporaryScriptFile();
             return new ExecutionResult(ex, 0);
         }
 
@@ -188,9 +188,9 @@ class ExternalProcess
             throw new Exception(errorMessage);
         }
 
-        // The script path goes after any user parameters, e.g. "-x 1" becomes "-x 1
-        // C:\Temp\abcd1234.xyz.ps1". Each call adds another path, so the method should run only
-        // once per instance.
-        ScriptParameters = ScriptParameters + " " + ScriptFilePath;
+        // The script path goes after any user parameters, quoted so that a space in it does not
+        // split it, e.g. -x 1 becomes -x 1 "C:\Temp\abcd1234.xyz.ps1". Each call adds another path,
+        // so the method should run only once per instance.
+        ScriptParameters = ScriptParameters + " \"" + ScriptFilePath + "\"";
     }
 }
