@@ -118,8 +118,8 @@ internal class DynamicFolderScriptRunner
             }
 
             Collection<PSObject> result;
-            var powerShell = PowerShell.Create();
-            powerShell.Runspace = runspace;
+            currentPowerShell = PowerShell.Create();
+            currentPowerShell.Runspace = runspace;
 
             try
             {
@@ -303,19 +303,24 @@ internal class DynamicFolderScriptRunner
                                 continue;
 
                             // Strings and objects with no properties go into a single "Result"
-                            // column, and that column is added once only on the first such item.
-                            // Later items reuse it.
+                            // column, and that column is added once only, by the first item of
+                            // either kind. Later items reuse it, and a string row has a cell for
+                            // each column, with its text in the Result cell.
                             if ((result.BaseObject is string) || (result.Properties.Any() == false))
                             {
                                 var row = new ArrayList();
 
                                 if (skipNonObjectResultToString == false)
                                 {
+                                    propertyTypes.Add("Result", typeof(string));
                                     response.AddResultTableColumn("Result", "Result", typeof(string), true, false);
                                     skipNonObjectResultToString = true;
                                 }
 
-                                row.Add(result.BaseObject.ToString());
+                                foreach (var key in propertyTypes.Keys)
+                                {
+                                    row.Add(key == "Result" ? result.BaseObject.ToString() : string.Empty);
+                                }
 
                                 response.AddResultTableRow(row.ToArray());
                                 indexcounter++;
@@ -331,10 +336,11 @@ internal class DynamicFolderScriptRunner
                                     {
                                         var name = prop.Name;
 
-                                        // Script properties get no column, and a property whose
-                                        // type cannot be loaded is skipped through the empty
-                                        // catch.
-                                        if (prop is PSScriptProperty)
+                                        // Script properties and a property named Result (that
+                                        // column holds the destination hostname) get no column,
+                                        // and a property whose type cannot be loaded is skipped
+                                        // through the empty catch.
+                                        if (prop is PSScriptProperty || name == "Result")
                                         {
                                             continue;
                                         }
@@ -367,11 +373,15 @@ internal class DynamicFolderScriptRunner
                                         }
                                     }
 
-                                    // "Result" is added last, so it is always the final column of
-                                    // an object row. It holds the destination hostname, not a
-                                    // value taken from the object.
-                                    propertyTypes.Add("Result", typeof(string));
-                                    response.AddResultTableColumn("Result", "Result", typeof(string), true, false);
+                                    // "Result" is added last, so it is the final column of an
+                                    // object row unless a string row added it first. It holds the
+                                    // destination hostname, not a value taken from the object.
+                                    if (skipNonObjectResultToString == false)
+                                    {
+                                        propertyTypes.Add("Result", typeof(string));
+                                        response.AddResultTableColumn("Result", "Result", typeof(string), true, false);
+                                        skipNonObjectResultToString = true;
+                                    }
 
                                     columnsAreCreated = true;
                                 }

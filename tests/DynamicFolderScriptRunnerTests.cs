@@ -48,13 +48,22 @@ public class DynamicFolderScriptRunnerTests
 	}
 
 	[Fact]
-	public void StringsAndObjectsWithoutPropertiesShareOneResultColumn()
+	public void StringsAndObjectsShareOneResultColumn()
 	{
 		var (response, _) = Run("param($Name)\n$Name\nNew-Object object", 0, NameParameter, useParameterValueString: false);
 
 		Assert.Equal("Result", Assert.Single(response.ResultColumns).Name);
 		Assert.Equal(new[] { new object[] { "raw" }, new object[] { "System.Object" } }, response.ResultRows);
 		Assert.Equal(2, response.TotalRecords);
+
+		// An object with a Result property of its own, then a string; and a string first.
+		var (objectFirst, _) = Run("[pscustomobject]@{ Id = 1; Result = 'mine' }\n'text'", 0);
+		var (stringFirst, _) = Run("'text'\n[pscustomobject]@{ Id = 1 }", 0);
+
+		Assert.Equal(new[] { "Id", "Result" }, objectFirst.ResultColumns.Select(c => c.Name));
+		Assert.Equal(new[] { new object[] { 1, "127.0.0.1" }, new object[] { "", "text" } }, objectFirst.ResultRows);
+		Assert.Equal(new[] { "Result", "Id" }, stringFirst.ResultColumns.Select(c => c.Name));
+		Assert.Equal(new[] { new object[] { "text" }, new object[] { "127.0.0.1", 1 } }, stringFirst.ResultRows);
 	}
 
 	[Fact]
