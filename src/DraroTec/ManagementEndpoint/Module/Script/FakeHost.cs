@@ -7,25 +7,25 @@ using RoyalApps.Ansi.Extensions;
 namespace DraroTec.ManagementEndpoint.Module.Script;
 
 /// <summary>
-/// Minimal PowerShell host that records exit requests in the shared parameters and sends all UI
+/// Minimal PowerShell host that records exit requests in the runner and sends all UI
 /// output to FakeHostUserInterface.
 /// </summary>
 class FakeHost : PSHost
 {
-	private readonly DynamicFolderScriptRunner _paramRef;
+	private readonly DynamicFolderScriptRunner _runner;
 
 	public FakeHost(
-		DynamicFolderScriptRunner paramRef,
-		int foregroundColor, 
-		int backgroundColor,
+		DynamicFolderScriptRunner runner,
+		int bufferWidth, 
+		int bufferHeight,
 		RichTextColor foreground, 
 		RichTextColor background)
 	{
-		_paramRef = paramRef;
+		_runner = runner;
 		
 		_ui = new FakeHostUserInterface(
-			foregroundColor,
-			backgroundColor,
+			bufferWidth,
+			bufferHeight,
 			foreground, 
 			background);
 	}
@@ -91,12 +91,12 @@ class FakeHost : PSHost
 	}
 
 	/// <summary>
-	/// Nothing is terminated here; the exit request and its code are only stored in the parameters
+	/// Nothing is terminated here; the exit request and its code are only stored in the runner
 	/// for the caller to act on.
 	/// </summary>
 	public override void SetShouldExit(int exitCode)
 	{
-		_paramRef.ShouldExit = true;
-		_paramRef.ExitCode = exitCode;
+		_runner.ShouldExit = true;
+		_runner.ExitCode = exitCode;
 	}
 }

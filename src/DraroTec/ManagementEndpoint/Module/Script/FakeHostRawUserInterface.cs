@@ -13,16 +13,16 @@ class FakeHostRawUserInterface : PSHostRawUserInterface
 	private readonly NoRestrictionsPSHostRawUI myRawUI;
 
 	public FakeHostRawUserInterface(
-		int foregroundColor, 
-		int backgroundColor,
+		int bufferWidth, 
+		int bufferHeight,
 		RichTextColor foreground,
 		RichTextColor background)
 	{
 		// The rich-text colours are converted to ConsoleColor here because the wrapped raw UI
 		// works in console colours.
 		myRawUI = new NoRestrictionsPSHostRawUI(
-			foregroundColor, 
-			backgroundColor,
+			bufferWidth, 
+			bufferHeight,
 			foreground.GetConsoleColor(),
 			background.GetConsoleColor());
 	}

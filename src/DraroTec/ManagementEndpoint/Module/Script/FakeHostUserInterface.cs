@@ -21,14 +21,14 @@ class FakeHostUserInterface : PSHostUserInterface
 	private readonly StringBuilder _sb = new StringBuilder();
 
 	public FakeHostUserInterface(
-		int foregroundColor, 
-		int backgroundColor, 
+		int bufferWidth, 
+		int bufferHeight, 
 		RichTextColor foreground,
 		RichTextColor background)
 	{
 		_myRawUserInterface = new FakeHostRawUserInterface(
-			foregroundColor, 
-			backgroundColor, 
+			bufferWidth, 
+			bufferHeight, 
 			foreground, 
 			background);
 
@@ -97,9 +97,9 @@ class FakeHostUserInterface : PSHostUserInterface
 	{
 		// Plain writes may contain ANSI escape sequences, which are decoded with the configured
 		// colours and wrapped to the buffer width.
-		var tmp = new AnsiDecoratedString(value, _background.GetTextColor(), _foreground.GetTextColor());
+		var coloredText = new AnsiDecoratedString(value, _background.GetTextColor(), _foreground.GetTextColor());
 
-		_sb.Append(tmp.ToRichTextString(_myRawUserInterface.BufferSize.Width));
+		_sb.Append(coloredText.ToRichTextString(_myRawUserInterface.BufferSize.Width));
 	}
 
 	public override void Write(
@@ -109,14 +109,14 @@ class FakeHostUserInterface : PSHostUserInterface
 	{
 		// An explicit colour pair is converted directly and passed with the defaults; no ANSI
 		// decoding is done.
-		var tmp = new RichTextColorString(
+		var coloredText = new RichTextColorString(
 			value, 
 			foregroundColor.GetRichTextColor(), 
 			backgroundColor.GetRichTextColor(),
 			_background, 
 			_foreground);
 
-		_sb.Append(tmp.ToRichTextString());
+		_sb.Append(coloredText.ToRichTextString());
 	}
 
 	/// <summary>
@@ -131,9 +131,9 @@ class FakeHostUserInterface : PSHostUserInterface
 	{
 		// Errors are always drawn in red on the default background, whatever foreground colour is
 		// configured.
-		var tmp = new RichTextColorString(value, RichTextColor.Red, _background);
+		var coloredText = new RichTextColorString(value, RichTextColor.Red, _background);
 
-		_sb.AppendLine(tmp.ToRichTextLine());
+		_sb.AppendLine(coloredText.ToRichTextLine());
 	}
 
 	public override void WriteLine()
@@ -144,21 +144,21 @@ class FakeHostUserInterface : PSHostUserInterface
 
 	public override void WriteLine(string value)
 	{
-		var tmp = new AnsiDecoratedString(value, _background.GetTextColor(), _foreground.GetTextColor());
+		var coloredText = new AnsiDecoratedString(value, _background.GetTextColor(), _foreground.GetTextColor());
 
-		_sb.AppendLine(tmp.ToRichTextLine(_myRawUserInterface.BufferSize.Width));
+		_sb.AppendLine(coloredText.ToRichTextLine(_myRawUserInterface.BufferSize.Width));
 	}
 
 	public override void WriteLine(ConsoleColor foregroundColor, ConsoleColor backgroundColor, string value)
 	{
-		var tmp = new RichTextColorString(
+		var coloredText = new RichTextColorString(
 			value,
 			foregroundColor.GetRichTextColor(),
 			backgroundColor.GetRichTextColor(),
 			_background,
 			_foreground);
 
-		_sb.AppendLine(tmp.ToRichTextLine());
+		_sb.AppendLine(coloredText.ToRichTextLine());
 	}
 
 	public override void WriteProgress(long sourceId, ProgressRecord record)
@@ -173,8 +173,8 @@ class FakeHostUserInterface : PSHostUserInterface
 	{
 		// The "WARNING: " prefix matches the standard console host; the text is always drawn in
 		// yellow.
-		var tmp = new RichTextColorString("WARNING: " + message, RichTextColor.Yellow, _background);
+		var coloredText = new RichTextColorString("WARNING: " + message, RichTextColor.Yellow, _background);
 
-		_sb.AppendLine(tmp.ToRichTextLine());
+		_sb.AppendLine(coloredText.ToRichTextLine());
 	}
 }
