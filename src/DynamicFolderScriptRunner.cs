@@ -29,10 +29,6 @@ internal class DynamicFolderScriptRunner
 {
     #region Private Fields
 
-    /// <summary>
-    /// The number of ticks in one millisecond.
-    /// </summary>
-    private const long TicksDivisor = 10000L;
     private static List<string> simpleTypeNames;
     private Runspace runspace;
     private FakeHost host;
@@ -108,9 +104,9 @@ internal class DynamicFolderScriptRunner
         if (exception != null)
         {
             object error;
-            if (exception is IContainsErrorRecord temp)
+            if (exception is IContainsErrorRecord errorRecordContainer)
             {
-                error = temp.ErrorRecord;
+                error = errorRecordContainer.ErrorRecord;
             }
             else
             {
@@ -132,10 +128,10 @@ internal class DynamicFolderScriptRunner
 
                 if (result.Count > 0)
                 {
-                    var remoteException = result[0].BaseObject as string;
-                    if (!string.IsNullOrEmpty(remoteException))
+                    var errorText = result[0].BaseObject as string;
+                    if (!string.IsNullOrEmpty(errorText))
                     {
-                        host.UI.WriteErrorLine(remoteException.Substring(0, remoteException.Length - 2));
+                        host.UI.WriteErrorLine(errorText.Substring(0, errorText.Length - 2));
                     }
                 }
             }
@@ -157,8 +153,8 @@ internal class DynamicFolderScriptRunner
 
     public void Execute(string script, DraroTecRequest request, ResponseBuilder response, string parameterXml, int bufferWidth, int bufferHeight, RichTextColor foregroundColor, RichTextColor backgroundColor, int outputMode, bool useParameterValueString, bool useSsl, bool skipCertificateChecks, string authentication, bool allowLocalRunspace)
     {
-        var indexcounter = 0;
-        var skipNonObjectResultToString = false;
+        var rowCount = 0;
+        var resultColumnIsCreated = false;
         host = new FakeHost(this, bufferWidth, bufferHeight, foregroundColor, backgroundColor);
         // WinRM listener defaults: 5985 for HTTP and 5986 for HTTPS.
         var destinationProtocol = "http";
@@ -215,11 +211,7 @@ internal class DynamicFolderScriptRunner
                     destinationUsername = @".\" + destinationUsername;
                 }
 
-                string destinationPassword = request.DestinationPassword;
-                SecureString astrDestinationPassword = ToSecureString(destinationPassword);
-
-                PSCredential credentials = new PSCredential(destinationUsername, astrDestinationPassword);
-                connectionInfo.Credential = credentials;
+                connectionInfo.Credential = new PSCredential(destinationUsername, ToSecureString(request.DestinationPassword));
                 connectionInfo.AuthenticationMechanism = GetAuthenticationMechanism(authentication);
             }
 
@@ -284,8 +276,8 @@ internal class DynamicFolderScriptRunner
                         // In outputMode 1 the rendered text is taken from what the host UI
                         // recorded, not from psOutputs. It is sent as Base64 of its UTF-8 bytes,
                         // and TotalRecords is forced to 0.
-                        var outputStringRecord = host.UI as FakeHostUserInterface;
-                        byte[] messageBytes = Encoding.UTF8.GetBytes(outputStringRecord.Output);
+                        var userInterface = host.UI as FakeHostUserInterface;
+                        byte[] messageBytes = Encoding.UTF8.GetBytes(userInterface.Output);
                         response.AddMetadataTableRow("ScriptOutput", Convert.ToBase64String(messageBytes));
                         response.TotalRecords = 0;
                         response.ReturnCode = 0;
@@ -310,11 +302,11 @@ internal class DynamicFolderScriptRunner
                             {
                                 var row = new ArrayList();
 
-                                if (skipNonObjectResultToString == false)
+                                if (resultColumnIsCreated == false)
                                 {
                                     propertyTypes.Add("Result", typeof(string));
                                     response.AddResultTableColumn("Result", "Result", typeof(string), true, false);
-                                    skipNonObjectResultToString = true;
+                                    resultColumnIsCreated = true;
                                 }
 
                                 foreach (var key in propertyTypes.Keys)
@@ -323,7 +315,7 @@ internal class DynamicFolderScriptRunner
                                 }
 
                                 response.AddResultTableRow(row.ToArray());
-                                indexcounter++;
+                                rowCount++;
                             }
                             else
                             {
@@ -376,11 +368,11 @@ internal class DynamicFolderScriptRunner
                                     // "Result" is added last, so it is the final column of an
                                     // object row unless a string row added it first. It holds the
                                     // destination hostname, not a value taken from the object.
-                                    if (skipNonObjectResultToString == false)
+                                    if (resultColumnIsCreated == false)
                                     {
                                         propertyTypes.Add("Result", typeof(string));
                                         response.AddResultTableColumn("Result", "Result", typeof(string), true, false);
-                                        skipNonObjectResultToString = true;
+                                        resultColumnIsCreated = true;
                                     }
 
                                     columnsAreCreated = true;
@@ -406,19 +398,12 @@ internal class DynamicFolderScriptRunner
 
                                     try
                                     {
-                                        var props = propertyTypes[key];
-                                        var typeRecord = props == null ? null : props.ToString();
-                                        if (typeRecord == null)
-                                        {
-                                            typeRecord = "";
-                                        }
-
-                                        var typeStr = typeRecord;
+                                        var typeName = propertyTypes[key]?.ToString() ?? "";
 
                                         // A cell typed as simple gets its raw value only when the
                                         // runtime value is also a simple type. A null or
                                         // differently typed value becomes an empty string.
-                                        if (IsSimpleType(typeStr))
+                                        if (IsSimpleType(typeName))
                                         {
                                             try
                                             {
@@ -426,9 +411,7 @@ internal class DynamicFolderScriptRunner
 
                                                 if (value != null)
                                                 {
-                                                    var type = value.GetType().ToString();
-
-                                                    if (IsSimpleType(type))
+                                                    if (IsSimpleType(value.GetType().ToString()))
                                                     {
                                                         row.Add(value);
                                                     }
@@ -444,30 +427,23 @@ internal class DynamicFolderScriptRunner
                                             }
                                             catch (Exception)
                                             {
-                                                if (typeStr == "Object")
-                                                {
-                                                    row.Add(string.Empty);
-                                                }
-                                                else
-                                                {
-                                                    row.Add(string.Empty);
-                                                }
+                                                row.Add(string.Empty);
                                             }
                                         }
-                                        else if (typeStr == "System.TimeSpan")
+                                        else if (typeName == "System.TimeSpan")
                                         {
                                             TimeSpan timeSpanResult = (TimeSpan)result.Properties[key].Value;
                                             // The TimeSpan is divided into milliseconds: 10,000
                                             // ticks make up one millisecond. For example, 1.5
                                             // seconds is 15,000,000 ticks, which gives "1500".
-                                            long ticks = timeSpanResult.Ticks / TicksDivisor;
+                                            long ticks = timeSpanResult.Ticks / TimeSpan.TicksPerMillisecond;
                                             row.Add(ticks.ToString());
                                         }
-                                        else if (typeStr == "System.String[]")
+                                        else if (typeName == "System.String[]")
                                         {
                                             row.Add(string.Join("; ", (string[])result.Properties[key].Value));
                                         }
-                                        else if (typeStr == "System.UInt16[]")
+                                        else if (typeName == "System.UInt16[]")
                                         {
                                             row.Add(string.Join("; ", (ushort[])result.Properties[key].Value));
                                         }
@@ -494,7 +470,7 @@ internal class DynamicFolderScriptRunner
                                 }
 
                                 response.AddResultTableRow(row.ToArray());
-                                indexcounter++;
+                                rowCount++;
                             }
                         }
 
@@ -507,8 +483,8 @@ internal class DynamicFolderScriptRunner
                 {
                     if (outputMode == 1)
                     {
-                        var outputStringRecord = host.UI as FakeHostUserInterface;
-                        byte[] messageBytes = Encoding.UTF8.GetBytes(outputStringRecord.Output);
+                        var userInterface = host.UI as FakeHostUserInterface;
+                        byte[] messageBytes = Encoding.UTF8.GetBytes(userInterface.Output);
                         response.AddMetadataTableRow("ScriptOutput", Convert.ToBase64String(messageBytes));
 
                         // In text mode only the inner exception is reported, both Base64-encoded.
@@ -524,7 +500,7 @@ internal class DynamicFolderScriptRunner
 
                 // TotalRecords counts the rows that were added, including the rows added before an
                 // exception.
-                response.TotalRecords = indexcounter;
+                response.TotalRecords = rowCount;
             }
         }
     }
@@ -549,11 +525,11 @@ internal class DynamicFolderScriptRunner
             case "default":
                 return AuthenticationMechanism.NegotiateWithImplicitCredential;
             case "kerberos":
-                return System.Management.Automation.Runspaces.AuthenticationMechanism.Kerberos;
+                return AuthenticationMechanism.Kerberos;
             case "ntlm":
-                return System.Management.Automation.Runspaces.AuthenticationMechanism.Negotiate;
+                return AuthenticationMechanism.Negotiate;
             case "credssp":
-                return System.Management.Automation.Runspaces.AuthenticationMechanism.Credssp;
+                return AuthenticationMechanism.Credssp;
             default:
                 return AuthenticationMechanism.Default;
         }
@@ -569,16 +545,14 @@ internal class DynamicFolderScriptRunner
 
     private static SecureString ToSecureString(string password)
     {
-        SecureString ssDestinationPassword = new SecureString();
-        string characters = password;
+        SecureString securePassword = new SecureString();
 
-        for (int i = 0; i < characters.Length; i++)
+        for (int i = 0; i < password.Length; i++)
         {
-            char tempChar = characters[i];
-            ssDestinationPassword.AppendChar(tempChar);
+            securePassword.AppendChar(password[i]);
         }
 
-        return ssDestinationPassword;
+        return securePassword;
     }
 
     /// <summary>
@@ -615,14 +589,12 @@ internal class DynamicFolderScriptRunner
 
         foreach (ErrorRecord record in powerShell.Streams.Error.ReadAll())
         {
-            text += string.Format("FullyQualifiedErrorId : {0}\r\nErrorDetails : {1}\r\nException : {2}\r\nScriptStackTrace : {3}\r\nTargetObject : {4}\r\n", new object[]
-            {
+            text += string.Format("FullyQualifiedErrorId : {0}\r\nErrorDetails : {1}\r\nException : {2}\r\nScriptStackTrace : {3}\r\nTargetObject : {4}\r\n",
                 record.FullyQualifiedErrorId,
                 record.ErrorDetails,
                 record.Exception.ToString(),
                 record.ScriptStackTrace,
-                record.TargetObject
-            });
+                record.TargetObject);
         }
 
         response.AddMetadataTableRow("powershell-streams-error", text);
@@ -630,13 +602,11 @@ internal class DynamicFolderScriptRunner
         text = "";
         foreach (ProgressRecord record in powerShell.Streams.Progress.ReadAll())
         {
-            text += string.Format("CurrentOperation : {0}\r\nPercentComplete : {1}\r\nSecondsRemaining : {2}\r\nStatusDescription : {3}\r\n", new object[]
-            {
+            text += string.Format("CurrentOperation : {0}\r\nPercentComplete : {1}\r\nSecondsRemaining : {2}\r\nStatusDescription : {3}\r\n",
                 record.CurrentOperation,
                 record.PercentComplete,
                 record.SecondsRemaining,
-                record.StatusDescription
-            });
+                record.StatusDescription);
         }
 
         response.AddMetadataTableRow("powershell-streams-progress", text);
@@ -787,18 +757,18 @@ internal class DynamicFolderScriptRunner
 
     private string BuildCommandLine(ParamConfig paramConfig)
     {
-        string cmdLet = "powershell.exe -file \"" + System.Environment.NewLine;
+        string commandLine = "powershell.exe -file \"" + System.Environment.NewLine;
 
         foreach (var currentParam in paramConfig.ParamConfigItems)
         {
-            cmdLet += string.Format(" -{0}", currentParam.ParameterName);
+            commandLine += string.Format(" -{0}", currentParam.ParameterName);
         }
 
-        cmdLet = cmdLet.TrimEnd(',');
+        commandLine = commandLine.TrimEnd(',');
 
-        cmdLet += "\"";
+        commandLine += "\"";
 
-        return cmdLet;
+        return commandLine;
     }
 
     /// <summary>
@@ -826,9 +796,9 @@ internal class DynamicFolderScriptRunner
     {
         try
         {
-            var tempIPAddress = Dns.GetHostAddresses(hostname);
+            var hostAddresses = Dns.GetHostAddresses(hostname);
             var localAddresses = Dns.GetHostAddresses(Dns.GetHostName());
-            foreach (var hostAddress in tempIPAddress)
+            foreach (var hostAddress in hostAddresses)
             {
                 // A loopback result counts as local before any comparison with this machine's own
                 // addresses.
