@@ -57,9 +57,8 @@ class ExternalProcess
 
         process.StartInfo.WorkingDirectory = Environment.ExpandEnvironmentVariables(@"%HOMEDRIVE%%HOMEPATH%");
         process.StartInfo.FileName = StartupCommand;
-        // Joining a one-element array yields ScriptParameters unchanged; by this point it already
-        // ends with the script path.
-        process.StartInfo.Arguments = string.Join(" ", new[] { ScriptParameters });
+        // By this point ScriptParameters already ends with the script path.
+        process.StartInfo.Arguments = ScriptParameters;
 
         // Redirecting standard output and error requires UseShellExecute to be false.
         process.StartInfo.UseShellExecute = false;
@@ -119,7 +118,7 @@ class ExternalProcess
         }
 
         // The result always ends with a newline, even when the script printed nothing.
-        return new ExecutionResult(null, process.ExitCode, stdOut?.ToString() + Environment.NewLine, stdErr.ToString());
+        return new ExecutionResult(null, process.ExitCode, stdOut.ToString() + Environment.NewLine, stdErr.ToString());
     }
 
     private void DeleteTemporaryScriptFile()
@@ -133,11 +132,9 @@ class ExternalProcess
         // the file becomes "abcd1234.xyz.ps1".
         string tempFileName = Path.GetRandomFileName();
 
-        string extension = _scriptFileExtension;
-
-        if (!string.IsNullOrWhiteSpace(extension))
+        if (!string.IsNullOrWhiteSpace(_scriptFileExtension))
         {
-            tempFileName = tempFileName + "." + extension;
+            tempFileName = tempFileName + "." + _scriptFileExtension;
         }
 
         string tempPath = Path.GetTempPath();
