@@ -154,7 +154,6 @@ internal class DynamicFolderScriptRunner
     public void Execute(string script, DraroTecRequest request, ResponseBuilder response, string parameterXml, int bufferWidth, int bufferHeight, RichTextColor foregroundColor, RichTextColor backgroundColor, int outputMode, bool useParameterValueString, bool useSsl, bool skipCertificateChecks, string authentication, bool allowLocalRunspace)
     {
         var rowCount = 0;
-        var resultColumnIsCreated = false;
         host = new FakeHost(this, bufferWidth, bufferHeight, foregroundColor, backgroundColor);
         // WinRM listener defaults: 5985 for HTTP and 5986 for HTTPS.
         var destinationProtocol = "http";
@@ -302,11 +301,9 @@ internal class DynamicFolderScriptRunner
                             {
                                 var row = new ArrayList();
 
-                                if (resultColumnIsCreated == false)
+                                if (propertyTypes.TryAdd("Result", typeof(string)))
                                 {
-                                    propertyTypes.Add("Result", typeof(string));
                                     response.AddResultTableColumn("Result", "Result", typeof(string), true, false);
-                                    resultColumnIsCreated = true;
                                 }
 
                                 foreach (var key in propertyTypes.Keys)
@@ -368,11 +365,9 @@ internal class DynamicFolderScriptRunner
                                     // "Result" is added last, so it is the final column of an
                                     // object row unless a string row added it first. It holds the
                                     // destination hostname, not a value taken from the object.
-                                    if (resultColumnIsCreated == false)
+                                    if (propertyTypes.TryAdd("Result", typeof(string)))
                                     {
-                                        propertyTypes.Add("Result", typeof(string));
                                         response.AddResultTableColumn("Result", "Result", typeof(string), true, false);
-                                        resultColumnIsCreated = true;
                                     }
 
                                     columnsAreCreated = true;
